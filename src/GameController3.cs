@@ -352,12 +352,9 @@ public class GameController3 : PhotonMatchmakerBehaviour
 
     public void SetCarDamage(bool damage)
     {
-        if (!damage)
+        if (car)
         {
-            if (car)
-            {
-                carController.useDamage = damage;
-            }
+            carController.useDamage = damage;
         }
     }
 
@@ -396,6 +393,7 @@ public class GameController3 : PhotonMatchmakerBehaviour
         if (lastResetTime + resetCarDelaySeconds < Time.realtimeSinceStartup)
         {
             lastResetTime = Time.realtimeSinceStartup;
+            car.rotation = Quaternion.Euler(0, car.eulerAngles.y, 0);
         }
     }
 
@@ -590,4 +588,14 @@ public class GameController3 : PhotonMatchmakerBehaviour
         yield return new WaitForSeconds(delay);
         SirenEnded();
     }
+}
+
+public enum GameType
+{
+    SINGLE_COMPANY_EMPLOYEE, MULTIPLAYER_FREE_RIDE
+}
+
+public enum ControlTypeEnum
+{
+    Accelerometr, Arrows, SteeringWheel
 }

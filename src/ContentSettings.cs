@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class ContentSettings : ScriptableObject
+{
+    public static ContentSettings Instance => Resources.Load<ContentSettings>("ContentSettings");
+
+    public CarInfo[] cars = new CarInfo[0];
+
+    /// <summary>
+    /// Null for an unknown id.
+    /// </summary>
+    public CarInfo FindCarById(string id)
+    {
+        return System.Array.Find(cars, car => car.id == id);
+    }
+}

@@ -1,0 +1,7 @@
+public class OriginalPaint
+{
+    public enum VehicleControllerType
+    {
+        PHOTON_NETWORKING
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// What the player chose, kept in PlayerPrefs.
+/// </summary>
+public static class PlayerInfo
+{
+    public static string Nickname
+    {
+        get => PlayerPrefs.GetString("nickname", "");
+        set => PlayerPrefs.SetString("nickname", value);
+    }
+
+    public static string CurrentCar
+    {
+        get => PlayerPrefs.GetString("current_car", "");
+        set => PlayerPrefs.SetString("current_car", value);
+    }
+}
