@@ -1,7 +1,6 @@
-// The host: it does the engine's part for the driving scene. It lays the scene out as its scene file
-// would, with placeholder objects for the art, runs the frames, and passes on what a player does.
+// The host does the engine's part: it lays the driving scene out as its scene file would, with
+// placeholder objects for the art, runs the frames and passes on what a player does.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using OG;
@@ -14,33 +13,26 @@ public static class Host
 {
     public const int DRIVING = 2;
 
-    private static readonly List<GameObject> ui = new List<GameObject>();
-
     static Host()
     {
-        SceneManager.scenes.Add(("Menu", null));
-        SceneManager.scenes.Add(("Garage", null));
-        SceneManager.scenes.Add(("Driving", LayOut));
+        SceneManager.scenes.AddRange(new[] { ("Menu", null), ("Garage", null), ("Driving", (Action)LayOut) });
     }
 
     public static void Main(string[] args)
     {
         Start(args);
-        Engine.Frame(0);
-        Print();
-        string line;
-        while (SceneManager.GetActiveScene().buildIndex == DRIVING && (line = Console.ReadLine()) != null)
+        string line = "wait 0";
+        do
         {
-            Command(line);
-            Print();
+            Console.Write(Command(line));
         }
+        while (SceneManager.GetActiveScene().buildIndex == DRIVING && (line = Console.ReadLine()) != null);
     }
 
     /// <summary>
-    /// Sets what the garage would have chosen (game_type, spawn_pos, car) and loads the driving scene;
-    /// its Start runs with the first frame.
+    /// Sets what the garage would have chosen and loads the driving scene.
     /// </summary>
-    public static GameController3 Start(params string[] args)
+    public static void Start(params string[] args)
     {
         foreach (string[] pair in args.Select(a => a.Split('=')))
         {
@@ -54,103 +46,83 @@ public static class Host
             }
         }
         SceneManager.LoadScene(DRIVING);
-        return Object.FindObjectOfType<GameController3>();
     }
 
     /// <summary>
-    /// A button's method of GameController3 with its argument, "key Escape", "type NAME" into the
-    /// nickname field, or "wait SECONDS"; then one frame, which lasts the seconds waited.
+    /// A method of GameController3 with its argument, a key, typing or waiting; then one frame, and
+    /// the screen: scene, time and audio, the active objects, the car, camera, settings and room.
     /// </summary>
-    public static void Command(string line)
+    public static string Command(string line)
     {
-        string[] words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        string[] words = line.Split(' ', 2);
         GameController3 controller = Object.FindObjectOfType<GameController3>();
-        float seconds = 0;
-        switch (words[0])
+        MethodInfo method = typeof(GameController3).GetMethod(words[0]);
+        if (words[0] == "key")
         {
-            case "key":
-                Input.Press(Enum.Parse<KeyCode>(words[1]));
-                break;
-            case "type":
-                controller.nicknameField.text = words[1];
-                break;
-            case "wait":
-                seconds = float.Parse(words[1]);
-                break;
-            default:
-                MethodInfo method = typeof(GameController3).GetMethod(words[0]);
-                method.Invoke(controller, method.GetParameters().Select(p => words.Length > 1 ? Convert.ChangeType(words[1], p.ParameterType) : p.DefaultValue).ToArray());
-                break;
+            Input.Press(Enum.Parse<KeyCode>(words[1]));
         }
-        Engine.Frame(seconds);
+        else if (words[0] == "type")
+        {
+            controller.nicknameField.text = words[1];
+        }
+        else if (method != null)
+        {
+            method.Invoke(controller, method.GetParameters().Select(p => words.Length > 1 ? Convert.ChangeType(words[1], p.ParameterType) : p.DefaultValue).ToArray());
+        }
+        Engine.Frame(words[0] == "wait" ? float.Parse(words[1]) : 0);
+        string screen = $"scene {SceneManager.GetActiveScene().name}, timeScale {Time.timeScale}, audio paused {AudioListener.pause}\n";
+        controller = Object.FindObjectOfType<GameController3>();
+        if (controller)
+        {
+            Transform car = controller.GetPlayerCar();
+            Room room = PhotonMatchmaker.room;
+            screen += "active: " + string.Join(", ", Object.FindObjectsOfType<Transform>().Select(t => t.gameObject.name))
+                + (car ? $"\ncar {car.gameObject.name} at {car.position}, angles {car.eulerAngles}" + State(car.GetComponent<Rigidbody>(), controller.carController, car.GetComponent<Gasoline>(), car.GetComponent<AudioSource>()) : "")
+                + State(Object.FindObjectOfType<Mission>(), controller.cameraController, RCC_Settings.Instance)
+                + $"\nphoton: connected {PhotonMatchmaker.connected}, version {PhotonMatchmaker.version}, room {room?.type} {room?.level} for {room?.maxPlayers}: "
+                + string.Join("; ", room?.players.Select(p => string.Join(", ", p.properties)) ?? new string[0]) + "\n";
+        }
+        return screen;
     }
 
-    private static void Print()
+    private static string State(params Object[] states)
     {
-        Console.WriteLine($"scene {SceneManager.GetActiveScene().name}, timeScale {Time.timeScale}, audio paused {AudioListener.pause}");
-        GameController3 controller = Object.FindObjectOfType<GameController3>();
-        if (!controller)
-        {
-            return;
-        }
-        Console.WriteLine("ui: " + string.Join(", ", ui.Where(o => o.activeInHierarchy).Select(o => o.name)));
-        RCC_CarControllerV3 car = controller.carController;
-        if (car)
-        {
-            AudioSource horn = car.GetComponentInChildren<Horn>().GetComponent<AudioSource>();
-            Siren siren = car.GetComponentInChildren<Siren>();
-            Console.WriteLine($"car: {car.gameObject.name} at {car.transform.position}, angles {car.transform.eulerAngles}, mass {car.GetComponent<Rigidbody>().mass}, "
-                + $"gear {car.currentGear}, direction {car.direction}, damage {car.useDamage}, indicators {car.indicatorsOn}, high beams {car.highBeamHeadLightsOn}, "
-                + $"fuel {car.GetComponent<Gasoline>().fuel}, hands {car.GetComponentInChildren<hands>(true).gameObject.activeSelf}, horn {(horn.isPlaying ? horn.clip.name : "off")}, "
-                + $"siren {(!siren ? "none" : siren.transform.GetChild(0).gameObject.activeSelf ? siren.Active ? "on" : "off" : "not taken")}");
-        }
-        RCC_Settings settings = RCC_Settings.Instance;
-        Console.WriteLine($"camera: {controller.cameraController.cameraMode}, follows {controller.cameraController.playerCar?.gameObject.name}; "
-            + $"settings: auto reverse {settings.autoReverse}, accelerometer {settings.useAccelerometerForSteering}, steering wheel {settings.useSteeringWheelForSteering}");
-        if (controller.IsMultiplayer)
-        {
-            Room room = PhotonMatchmaker.room;
-            Console.WriteLine($"photon: connected {PhotonMatchmaker.connected}, version {PhotonMatchmaker.version}, room "
-                + (room == null ? "none" : $"{room.type} {room.level}, players {string.Join(", ", room.players.Select(p => p.properties["Nickname"]))}"));
-        }
+        return string.Concat(states.Select(o => $"\n{o.GetType().Name}: " + string.Join(", ", o.GetType().GetFields(OWN).Select(f => $"{f.Name} {f.GetValue(o)}"))));
     }
 
     private static void LayOut()
     {
-        ui.Clear();
-        // The assets: the cars' prefabs sit under an inactive object, outside the scene's play.
-        Transform prefabs = Place("Prefabs", null).transform;
-        prefabs.gameObject.SetActive(false);
+        // The prefabs are assets, so they sit under an inactive object.
+        Transform prefabs = Place("Prefabs", null, false);
         Resources.assets["ContentSettings"] = new ContentSettings { cars = new[] { Car("sedan", prefabs), Car("truck", prefabs) } };
         Resources.assets["MultiplayerSettings"] = new MultiplayerSettings();
         Resources.assets["RCC_Settings"] = new RCC_Settings();
 
-        GameController3 controller = Place("GameController", null).AddComponent<GameController3>();
+        GameController3 controller = Place("GameController", null).gameObject.AddComponent<GameController3>();
         controller.dynamicMass = true;
-        controller.singlePlayerSpawnPoints = Place("SinglePlayerSpawnPoints", null, 0, 50).transform;
-        controller.multiplayerSpawnPoints = Place("MultiplayerSpawnPoints", null, 0, 100).transform;
+        controller.singlePlayerSpawnPoints = Place("SinglePlayerSpawnPoints", null, true, 50);
+        controller.multiplayerSpawnPoints = Place("MultiplayerSpawnPoints", null, true, 100);
         for (int i = 0; i < 3; i++)
         {
-            Place("Spawn" + i, controller.singlePlayerSpawnPoints, i * 20);
-            Place("Spawn" + i, controller.multiplayerSpawnPoints, i * 20).AddComponent<SpawnPointController>();
+            Place("Spawn" + i, controller.singlePlayerSpawnPoints, true, 0, i * 20 + 20);
+            Place("Spawn" + i, controller.multiplayerSpawnPoints, true, 0, i * 20 + 20).gameObject.AddComponent<SpawnPointController>();
         }
-        controller.cameraController = Place("Camera", null).AddComponent<RCC_Camera>();
-        controller.singlePlayerContent = Ui("SinglePlayerContent", null, true);
-        controller.multiplayerCanvas = Ui("MultiplayerCanvas", null, true);
-        controller.nicknameUI = Ui("NicknameUI", controller.multiplayerCanvas, true);
-        controller.nicknameField = Ui("NicknameField", controller.nicknameUI, true).AddComponent<InputField>();
-        controller.preloader = Ui("Preloader", controller.multiplayerCanvas, true);
-        controller.commonCanvas = Ui("CommonCanvas", null, true);
-        controller.navigatorMain = Ui("Navigator", null, true);
+        controller.cameraController = Place("Camera", null).gameObject.AddComponent<RCC_Camera>();
         controller.sirenClips = new[] { new AudioClip { name = "siren 1" }, new AudioClip { name = "siren 2" } };
+        controller.singlePlayerContent = Place("SinglePlayerContent", null).gameObject;
+        controller.multiplayerCanvas = Place("MultiplayerCanvas", null).gameObject;
+        controller.nicknameUI = Place("NicknameUI", controller.multiplayerCanvas.transform).gameObject;
+        controller.nicknameField = Place("NicknameField", controller.nicknameUI.transform).gameObject.AddComponent<InputField>();
+        controller.preloader = Place("Preloader", controller.multiplayerCanvas.transform).gameObject;
+        controller.commonCanvas = Place("CommonCanvas", null).gameObject;
+        controller.navigatorMain = Place("Navigator", null).gameObject;
         GuiController3 gui = controller.commonCanvas.AddComponent<GuiController3>();
-        gui.btnGears = Ui("BtnGears", controller.commonCanvas, false).transform;
-        gui.cameraTPSFreeHelp = Ui("CameraOrbitHelp", controller.commonCanvas, false).transform;
-        gui.noConnectionDialog = Ui("NoConnectionDialog", controller.commonCanvas, false);
-        gui.noVideoDialog = Ui("NoVideoDialog", controller.commonCanvas, false);
-        gui.refuelWithCansDialog = Ui("RefuelWithCansDialog", controller.commonCanvas, false);
-        gui.sirenBtn = Ui("SirenBtn", controller.commonCanvas, false);
-        Place("FreightMission", null).AddComponent<Mission>();
+        foreach (FieldInfo field in typeof(GuiController3).GetFields(OWN))
+        {
+            Transform shown = Place(field.Name, gui.transform, false);
+            field.SetValue(gui, field.FieldType == typeof(Transform) ? shown : shown.gameObject);
+        }
+        Place("FreightMission", null).gameObject.AddComponent<Mission>();
     }
 
     private static CarInfo Car(string id, Transform prefabs)
@@ -160,36 +132,30 @@ public static class Host
 
     private static GameObject CarModel(string name, Transform prefabs)
     {
-        GameObject car = Place(name, prefabs);
+        GameObject car = Place(name, prefabs).gameObject;
         car.AddComponent<Gasoline>();
         car.AddComponent<Rigidbody>();
         car.AddComponent<RCC_CarControllerV3>();
         car.AddComponent<ProfileHolder>();
-        GameObject horn = Place("Horn", car.transform);
-        horn.AddComponent<AudioSource>();
-        horn.AddComponent<Horn>().hornClip = new AudioClip { name = "horn" };
-        GameObject siren = Place("Siren", car.transform);
-        siren.AddComponent<AudioSource>();
-        siren.AddComponent<Siren>();
-        Place("SirenModel", siren.transform).SetActive(false);
-        Place("SirenLights", siren.transform).SetActive(false);
-        Place("Hands", car.transform).AddComponent<hands>();
+        car.AddComponent<AudioSource>();
+        car.AddComponent<Horn>().hornClip = new AudioClip { name = "horn" };
+        Transform siren = Place("Siren", car.transform);
+        siren.gameObject.AddComponent<AudioSource>();
+        siren.gameObject.AddComponent<Siren>();
+        Place("SirenModel", siren, false);
+        Place("SirenLights", siren, false);
+        Place("Hands", car.transform).gameObject.AddComponent<hands>();
         return car;
     }
 
-    private static GameObject Place(string name, Transform parent, float x = 0, float z = 0)
+    private static Transform Place(string name, Transform parent, bool active = true, float z = 0, float x = 0)
     {
         GameObject placed = new GameObject(name);
+        placed.SetActive(active);
         placed.transform.SetParent(parent, false);
         placed.transform.localPosition = new Vector3(x, 0, z);
-        return placed;
+        return placed.transform;
     }
 
-    private static GameObject Ui(string name, GameObject parent, bool active)
-    {
-        GameObject shown = Place(name, parent?.transform);
-        shown.SetActive(active);
-        ui.Add(shown);
-        return shown;
-    }
+    private const BindingFlags OWN = BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly;
 }

@@ -1,9 +1,6 @@
 using OG;
 using UnityEngine;
 
-/// <summary>
-/// A car of ContentSettings: its id and the prefabs of its models.
-/// </summary>
 [System.Serializable]
 public class CarInfo
 {
@@ -17,8 +14,7 @@ public class CarInfo
     }
 
     /// <summary>
-    /// PHOTON_NETWORKING, the one controller type, creates the model over the network, so that the
-    /// room holds it.
+    /// PHOTON_NETWORKING, the one type, creates it over the network.
     /// </summary>
     public GameObject InstantiateMultiplayerModel(Vector3 position, Quaternion rotation, OriginalPaint.VehicleControllerType controllerType)
     {

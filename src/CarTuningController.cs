@@ -2,9 +2,7 @@ using UnityEngine;
 
 public static class CarTuningController
 {
-    /// <summary>
-    /// The tuning that the garage saved for the car, in PlayerPrefs under its id.
-    /// </summary>
+    // The garage saves it under the car's id.
     public static string TuningStateOf(CarInfo car)
     {
         return PlayerPrefs.GetString(car.id, "");

@@ -6,9 +6,6 @@ public class ContentSettings : ScriptableObject
 
     public CarInfo[] cars = new CarInfo[0];
 
-    /// <summary>
-    /// Null for an unknown id.
-    /// </summary>
     public CarInfo FindCarById(string id)
     {
         return System.Array.Find(cars, car => car.id == id);

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The car's horn, played through the AudioSource beside it. A custom clip, such as a siren's, takes
-/// the place of the car's own until Reset.
+/// A custom clip takes the place of the car's own until Reset.
 /// </summary>
 public class Horn : MonoBehaviour
 {

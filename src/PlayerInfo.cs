@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// What the player chose, kept in PlayerPrefs.
-/// </summary>
 public static class PlayerInfo
 {
     public static string Nickname

@@ -3,9 +3,7 @@ using UnityEngine.SceneManagement;
 
 namespace OG
 {
-    /// <summary>
-    /// Build indices of the game's scenes.
-    /// </summary>
+    // Build indices.
     public static class OGScene
     {
         public const int MENU = 0;
@@ -14,10 +12,6 @@ namespace OG
 
     public static class SceneLoader
     {
-        /// <summary>
-        /// Loads the scene of that build index, first restoring time and audio where asked, so that
-        /// it does not start frozen or muted.
-        /// </summary>
         public static void LoadScene(int buildIndex, bool resetTimeScale, bool unpauseAudio)
         {
             if (resetTimeScale)

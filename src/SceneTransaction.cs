@@ -3,27 +3,18 @@ using System.Collections.Generic;
 namespace OG
 {
     /// <summary>
-    /// The values that the scene before sets for the next one. They outlive the scene load.
+    /// What the scene before sets for the next one.
     /// </summary>
     public class SceneTransaction
     {
-        public static readonly SceneTransaction Instance = new SceneTransaction();
+        public static readonly SceneTransaction Instance = new();
 
-        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private readonly Dictionary<string, object> values = new();
 
-        public void Set(string key, object value)
-        {
-            values[key] = value;
-        }
+        public void Set(string key, object value) => values[key] = value;
 
-        public T Get<T>(string key, T defaultValue)
-        {
-            return values.TryGetValue(key, out object value) ? (T)value : defaultValue;
-        }
+        public T Get<T>(string key, T defaultValue) => values.TryGetValue(key, out object value) ? (T)value : defaultValue;
 
-        public int GetInt(string key, int defaultValue)
-        {
-            return Get(key, defaultValue);
-        }
+        public int GetInt(string key, int defaultValue) => Get(key, defaultValue);
     }
 }

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The siren that can be put on the car: child 0 is its model, child 1 its lights, and the
-/// AudioSource beside it its sound. Its own object stays active, so that it can be found.
+/// Child 0 is the model, child 1 the lights. The Siren's own object stays active to be found.
 /// </summary>
 public class Siren : MonoBehaviour
 {

@@ -1,148 +1,143 @@
-// Stand-in for Photon matchmaking: no service runs here, so the rooms are held in this process and
-// each event reaches the behaviour on a later frame, as the service's answer would.
+// Stand-in for Photon matchmaking: the rooms are held in this process, and each event reaches the
+// behaviour on a later frame, as the service's answer would.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace OG
+namespace OG;
+
+public enum MatchmakerEventType
 {
-    public enum MatchmakerEventType
+    CONNECTED, DISCONNECTED, ROOM_JOINED, SWITCH_ROOM_STARTED, FAIL_TO_JOIN_ROOM, FAIL_TO_CREATE_ROOM
+}
+
+public enum RoomType
+{
+    FREE_RIDE
+}
+
+public class PhotonPlayerHolder
+{
+    public string Nickname { get; set; }
+    public string Car { get; set; }
+    public string TuningState { get; set; }
+
+    /// <summary>
+    /// The data that the others see.
+    /// </summary>
+    public readonly Dictionary<string, string> properties = new();
+
+    public void Save()
     {
-        CONNECTED, DISCONNECTED, ROOM_JOINED, SWITCH_ROOM_STARTED, FAIL_TO_JOIN_ROOM, FAIL_TO_CREATE_ROOM
+        properties["Nickname"] = Nickname;
+        properties["Car"] = Car;
+        properties["TuningState"] = TuningState;
+    }
+}
+
+public class Room
+{
+    public RoomType type;
+    public string level;
+    public int maxPlayers;
+    public readonly List<PhotonPlayerHolder> players = new();
+    public readonly List<GameObject> objects = new();
+}
+
+public static class PhotonMatchmaker
+{
+    public static readonly PhotonPlayerHolder Player = new();
+    public static readonly List<Room> rooms = new();
+    public static string version;
+    public static bool connected;
+    public static Room room;
+
+    /// <summary>
+    /// Creates the object over the network, so that the room holds it.
+    /// </summary>
+    public static GameObject Instantiate(GameObject prefab, Vector3 position, Quaternion rotation)
+    {
+        GameObject instance = Object.Instantiate(prefab, position, rotation);
+        room.objects.Add(instance);
+        return instance;
     }
 
-    public enum RoomType
+    internal static void Leave()
     {
-        FREE_RIDE
+        room?.players.Remove(Player);
+        room = null;
+    }
+}
+
+public class PhotonMatchmakerBehaviour : MonoBehaviour
+{
+    public void Connect(string version)
+    {
+        PhotonMatchmaker.version = version;
+        StartCoroutine(Raise(MatchmakerEventType.CONNECTED, version));
     }
 
-    public class PhotonPlayerHolder
+    public void JoinRace(RoomType type, string level, int maxPlayers)
     {
-        public string Nickname { get; set; }
-        public string Car { get; set; }
-        public string TuningState { get; set; }
-
-        /// <summary>
-        /// The player's data that the others see, as Save published it.
-        /// </summary>
-        public readonly Dictionary<string, string> properties = new Dictionary<string, string>();
-
-        public void Save()
-        {
-            properties["Nickname"] = Nickname;
-            properties["Car"] = Car;
-            properties["TuningState"] = TuningState;
-        }
+        StartCoroutine(Join(type, level, maxPlayers));
     }
 
-    public class Room
+    /// <summary>
+    /// The connection closes within the call; DISCONNECTED follows on a later frame.
+    /// </summary>
+    public void Disconnect()
     {
-        public RoomType type;
-        public string level;
-        public int maxPlayers;
-        public readonly List<PhotonPlayerHolder> players = new List<PhotonPlayerHolder>();
-        public readonly List<GameObject> objects = new List<GameObject>();
+        PhotonMatchmaker.Leave();
+        PhotonMatchmaker.connected = false;
+        StartCoroutine(Raise(MatchmakerEventType.DISCONNECTED, 0));
     }
 
-    public static class PhotonMatchmaker
+    private IEnumerator Raise<T>(MatchmakerEventType e, T arg)
     {
-        public static readonly PhotonPlayerHolder Player = new PhotonPlayerHolder();
-        public static readonly List<Room> rooms = new List<Room>();
-        public static string version;
-        public static bool connected;
-        public static Room room;
-
-        /// <summary>
-        /// Creates the object over the network, so that the room holds it.
-        /// </summary>
-        public static GameObject Instantiate(GameObject prefab, Vector3 position, Quaternion rotation)
-        {
-            GameObject instance = Object.Instantiate(prefab, position, rotation);
-            room.objects.Add(instance);
-            return instance;
-        }
-
-        internal static void Leave()
-        {
-            room?.players.Remove(Player);
-            room = null;
-        }
+        yield return null;
+        OnMatchmakerEvent(e, arg);
     }
 
-    public class PhotonMatchmakerBehaviour : MonoBehaviour
+    /// <summary>
+    /// Joins the room of that race type and level that has space, or creates one.
+    /// </summary>
+    private IEnumerator Join(RoomType type, string level, int maxPlayers)
     {
-        public void Connect(string version)
+        yield return null;
+        if (PhotonMatchmaker.connected && PhotonMatchmaker.room != null)
         {
-            PhotonMatchmaker.version = version;
-            StartCoroutine(Raise(MatchmakerEventType.CONNECTED, version));
-        }
-
-        public void JoinRace(RoomType type, string level, int maxPlayers)
-        {
-            StartCoroutine(Join(type, level, maxPlayers));
-        }
-
-        /// <summary>
-        /// The connection closes within the call; DISCONNECTED follows on a later frame.
-        /// </summary>
-        public void Disconnect()
-        {
-            PhotonMatchmaker.Leave();
-            PhotonMatchmaker.connected = false;
-            StartCoroutine(Raise(MatchmakerEventType.DISCONNECTED, 0));
-        }
-
-        private IEnumerator Raise<T>(MatchmakerEventType e, T arg)
-        {
+            OnMatchmakerEvent(MatchmakerEventType.SWITCH_ROOM_STARTED, level);
             yield return null;
-            OnMatchmakerEvent(e, arg);
         }
-
-        /// <summary>
-        /// Joins the room of that race type and level that has space, or creates one.
-        /// </summary>
-        private IEnumerator Join(RoomType type, string level, int maxPlayers)
+        Room room = PhotonMatchmaker.rooms.Find(r => r.type == type && r.level == level && r.players.Count < r.maxPlayers) ?? new Room { type = type, level = level, maxPlayers = maxPlayers };
+        if (!PhotonMatchmaker.connected || room.maxPlayers < 1)
         {
-            yield return null;
-            if (!PhotonMatchmaker.connected)
+            OnMatchmakerEvent(PhotonMatchmaker.connected ? MatchmakerEventType.FAIL_TO_CREATE_ROOM : MatchmakerEventType.FAIL_TO_JOIN_ROOM, level);
+        }
+        else
+        {
+            if (!PhotonMatchmaker.rooms.Contains(room))
             {
-                OnMatchmakerEvent(MatchmakerEventType.FAIL_TO_JOIN_ROOM, level);
-                yield break;
-            }
-            if (PhotonMatchmaker.room != null)
-            {
-                OnMatchmakerEvent(MatchmakerEventType.SWITCH_ROOM_STARTED, level);
-                yield return null;
-            }
-            Room room = PhotonMatchmaker.rooms.Find(r => r.type == type && r.level == level && r.players.Count < r.maxPlayers);
-            if (room == null && maxPlayers < 1)
-            {
-                OnMatchmakerEvent(MatchmakerEventType.FAIL_TO_CREATE_ROOM, level);
-                yield break;
-            }
-            if (room == null)
-            {
-                room = new Room { type = type, level = level, maxPlayers = maxPlayers };
                 PhotonMatchmaker.rooms.Add(room);
             }
             OnMatchmakerEvent(MatchmakerEventType.ROOM_JOINED, room);
         }
+    }
 
-        protected virtual void OnMatchmakerEvent<T>(MatchmakerEventType e, T arg)
+    protected virtual void OnMatchmakerEvent<T>(MatchmakerEventType e, T arg)
+    {
+        switch (e)
         {
-            switch (e)
-            {
-                case MatchmakerEventType.CONNECTED:
-                    PhotonMatchmaker.connected = true;
-                    break;
-                case MatchmakerEventType.SWITCH_ROOM_STARTED:
-                    PhotonMatchmaker.Leave();
-                    break;
-                case MatchmakerEventType.ROOM_JOINED:
-                    PhotonMatchmaker.room = (Room)(object)arg;
-                    PhotonMatchmaker.room.players.Add(PhotonMatchmaker.Player);
-                    break;
-            }
+            case MatchmakerEventType.CONNECTED:
+                PhotonMatchmaker.connected = true;
+                break;
+            case MatchmakerEventType.SWITCH_ROOM_STARTED:
+                PhotonMatchmaker.Leave();
+                break;
+            case MatchmakerEventType.ROOM_JOINED:
+                PhotonMatchmaker.room = (Room)(object)arg;
+                PhotonMatchmaker.room.players.Add(PhotonMatchmaker.Player);
+                break;
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine, UnityEngine.UI, UnityEngine.SceneManagement): only the
-// members that the project calls, and a frame loop, Engine.Frame, that the host drives.
+// Stand-in for the Unity engine (UnityEngine, UI, SceneManagement): the members that the project
+// calls, and Engine.Frame, which the host drives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,32 +14,26 @@ namespace UnityEngine
         public string name;
         internal bool destroyed;
 
-        internal virtual bool Alive => !destroyed;
+        private Object Owner => (this as Component)?.gameObject ?? this;
 
-        public static implicit operator bool(Object o) => o != null && o.Alive;
+        public static implicit operator bool(Object o) => o != null && !o.Owner.destroyed;
+
+        public override string ToString() => Owner.name;
 
         public static T FindObjectOfType<T>() => FindObjectsOfType<T>().FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() => Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
 
-        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
-        {
-            GameObject copy = Copy(original, null);
-            copy.transform.position = position;
-            copy.transform.rotation = rotation;
-            return copy;
-        }
-
-        private static GameObject Copy(GameObject original, Transform parent)
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent = null)
         {
             GameObject copy = new GameObject(original.name);
             copy.SetActive(original.activeSelf);
             copy.transform.SetParent(parent, false);
-            copy.transform.localPosition = original.transform.localPosition;
-            copy.transform.rotation = original.transform.rotation;
+            copy.transform.localPosition = position;
+            copy.transform.rotation = rotation;
             foreach (Transform child in original.transform.children)
             {
-                Copy(child.gameObject, copy.transform);
+                Instantiate(child.gameObject, child.localPosition, child.rotation, copy.transform);
             }
             foreach (Component component in original.components.Skip(1))
             {
@@ -51,7 +45,7 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        internal readonly List<Component> components = new List<Component>();
+        internal readonly List<Component> components = new();
         private bool active = true;
 
         public GameObject(string name)
@@ -65,23 +59,11 @@ namespace UnityEngine
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        public void SetActive(bool value)
-        {
-            active = value;
-        }
+        public void SetActive(bool value) => active = value;
 
         public T AddComponent<T>() where T : Component, new() => Add(new T());
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) where T : Component
-        {
-            if (!includeInactive && !activeInHierarchy)
-            {
-                return null;
-            }
-            return GetComponent<T>() ?? transform.children.Select(c => c.gameObject.GetComponentInChildren<T>(includeInactive)).FirstOrDefault(c => c != null);
-        }
 
         internal T Add<T>(T component) where T : Component
         {
@@ -104,16 +86,21 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
 
-        internal override bool Alive => gameObject.Alive;
-
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) where T : Component => gameObject.GetComponentInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>(bool includeInactive = false) where T : Component
+        {
+            if (!includeInactive && !gameObject.activeInHierarchy)
+            {
+                return null;
+            }
+            return GetComponent<T>() ?? transform.children.Select(c => c.GetComponentInChildren<T>(includeInactive)).FirstOrDefault(c => c != null);
+        }
     }
 
     public class Transform : Component
     {
-        internal readonly List<Transform> children = new List<Transform>();
+        internal readonly List<Transform> children = new();
         public Vector3 localPosition;
         public Quaternion rotation;
 
@@ -169,31 +156,19 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        /// <summary>
-        /// Runs the routine to its first yield now, as Unity does; the rest runs after Update.
-        /// </summary>
-        public void StartCoroutine(IEnumerator routine)
-        {
-            Engine.Step(this, routine);
-        }
+        public void StartCoroutine(IEnumerator routine) => Engine.Step(this, routine);
     }
 
     public class ScriptableObject : Object
     {
     }
 
-    /// <summary>
-    /// The engine's loop: the objects of the loaded scene, their coroutines, and the frame that the host calls.
-    /// </summary>
     public static class Engine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
-        private static readonly List<(MonoBehaviour owner, IEnumerator routine, int frame, float time)> routines = new List<(MonoBehaviour, IEnumerator, int, float)>();
+        private static readonly List<(MonoBehaviour owner, IEnumerator routine, int frame, float time)> routines = new();
         private static int frame;
 
-        /// <summary>
-        /// One frame that lasts the given seconds of real time: Start where due, Update, then the coroutines.
-        /// </summary>
         public static void Frame(float seconds)
         {
             frame++;
@@ -227,9 +202,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Ends the objects of the loaded scene, as loading another does.
-        /// </summary>
         internal static void Clear()
         {
             foreach (Behaviour behaviour in Live())
@@ -259,18 +231,11 @@ namespace UnityEngine
 
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 
-        public static float Distance(Vector3 a, Vector3 b)
-        {
-            Vector3 d = a - b;
-            return (float)Math.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z);
-        }
+        public static float Distance(Vector3 a, Vector3 b) => (float)Math.Sqrt(Math.Pow(a.x - b.x, 2) + Math.Pow(a.y - b.y, 2) + Math.Pow(a.z - b.z, 2));
 
         public override string ToString() => $"({x}, {y}, {z})";
     }
 
-    /// <summary>
-    /// A rotation, held as its Euler angles.
-    /// </summary>
     public struct Quaternion
     {
         public Vector3 eulerAngles;
@@ -280,7 +245,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static readonly System.Random random = new System.Random();
+        private static readonly System.Random random = new();
 
         public static int Range(int min, int max) => random.Next(min, max);
     }
@@ -300,11 +265,8 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> keys = new();
 
-        /// <summary>
-        /// The host's key press, down during the next frame.
-        /// </summary>
         public static void Press(KeyCode key) => keys.Add(key);
 
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
@@ -333,17 +295,11 @@ namespace UnityEngine
     {
         public AudioClip clip;
 
-        public bool isPlaying { get; private set; }
+        public bool isPlaying;
 
-        public void Play()
-        {
-            isPlaying = true;
-        }
+        public void Play() => isPlaying = true;
 
-        public void Stop()
-        {
-            isPlaying = false;
-        }
+        public void Stop() => isPlaying = false;
     }
 
     public class WaitForSeconds
@@ -369,34 +325,22 @@ namespace UnityEngine
 
     public static class Resources
     {
-        /// <summary>
-        /// The assets that Load finds, by path, as the host registers them.
-        /// </summary>
-        public static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+        public static readonly Dictionary<string, Object> assets = new();
 
         public static T Load<T>(string path) where T : Object => assets.GetValueOrDefault(path) as T;
     }
 
-    /// <summary>
-    /// Kept in memory for the run.
-    /// </summary>
     public static class PlayerPrefs
     {
-        private static readonly Dictionary<string, string> values = new Dictionary<string, string>();
+        private static readonly Dictionary<string, string> values = new();
 
         public static string GetString(string key, string defaultValue) => values.GetValueOrDefault(key, defaultValue);
 
-        public static void SetString(string key, string value)
-        {
-            values[key] = value;
-        }
-
-        public static void DeleteAll() => values.Clear();
+        public static void SetString(string key, string value) => values[key] = value;
     }
 
     /// <summary>
-    /// A real HTTP GET, done in the constructor; HttpClient sends it through http_proxy. error holds
-    /// the failure, or null.
+    /// A real HTTP GET, which HttpClient sends through http_proxy.
     /// </summary>
     public class WWW
     {
@@ -436,9 +380,9 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         /// <summary>
-        /// The build settings: each scene's name and what lays it out, by build index, as the host sets them.
+        /// The build settings: each scene's name and what lays it out.
         /// </summary>
-        public static readonly List<(string name, Action layOut)> scenes = new List<(string, Action)>();
+        public static readonly List<(string name, Action layOut)> scenes = new();
         private static int active;
 
         public static Scene GetActiveScene() => new Scene { name = scenes[active].name, buildIndex = active };
