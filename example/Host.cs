@@ -29,9 +29,7 @@ public static class Host
         while (SceneManager.GetActiveScene().buildIndex == DRIVING && (line = Console.ReadLine()) != null);
     }
 
-    /// <summary>
-    /// Sets what the garage would have chosen and loads the driving scene.
-    /// </summary>
+    // Sets what the garage would have chosen.
     public static void Start(params string[] args)
     {
         foreach (string[] pair in args.Select(a => a.Split('=')))
@@ -49,8 +47,7 @@ public static class Host
     }
 
     /// <summary>
-    /// A method of GameController3 with its argument, a key, typing or waiting; then one frame, and
-    /// the screen: scene, time and audio, the active objects, the car, camera, settings and room.
+    /// A method of GameController3 with its argument, a key, typing or waiting; then a frame, and the screen.
     /// </summary>
     public static string Command(string line)
     {
@@ -80,7 +77,7 @@ public static class Host
                 + (car ? $"\ncar {car.gameObject.name} at {car.position}, angles {car.eulerAngles}" + State(car.GetComponent<Rigidbody>(), controller.carController, car.GetComponent<Gasoline>(), car.GetComponent<AudioSource>()) : "")
                 + State(Object.FindObjectOfType<Mission>(), controller.cameraController, RCC_Settings.Instance)
                 + $"\nphoton: connected {PhotonMatchmaker.connected}, version {PhotonMatchmaker.version}, room {room?.type} {room?.level} for {room?.maxPlayers}: "
-                + string.Join("; ", room?.players.Select(p => string.Join(", ", p.properties)) ?? new string[0]) + "\n";
+                + string.Join("; ", room?.players.Select(p => p.data) ?? new string[0]) + "\n";
         }
         return screen;
     }
@@ -93,68 +90,65 @@ public static class Host
     private static void LayOut()
     {
         // The prefabs are assets, so they sit under an inactive object.
-        Transform prefabs = Place("Prefabs", null, false);
+        GameObject prefabs = Place("Prefabs", null, false);
         Resources.assets["ContentSettings"] = new ContentSettings { cars = new[] { Car("sedan", prefabs), Car("truck", prefabs) } };
         Resources.assets["MultiplayerSettings"] = new MultiplayerSettings();
         Resources.assets["RCC_Settings"] = new RCC_Settings();
 
-        GameController3 controller = Place("GameController", null).gameObject.AddComponent<GameController3>();
+        GameController3 controller = Place("GameController", null).AddComponent<GameController3>();
         controller.dynamicMass = true;
-        controller.singlePlayerSpawnPoints = Place("SinglePlayerSpawnPoints", null, true, 50);
-        controller.multiplayerSpawnPoints = Place("MultiplayerSpawnPoints", null, true, 100);
-        for (int i = 0; i < 3; i++)
+        controller.singlePlayerSpawnPoints = Place("SinglePlayerSpawnPoints", null, true, 50).transform;
+        controller.multiplayerSpawnPoints = Place("MultiplayerSpawnPoints", null, true, 100).transform;
+        for (int i = 1; i < 4; i++)
         {
-            Place("Spawn" + i, controller.singlePlayerSpawnPoints, true, 0, i * 20 + 20);
-            Place("Spawn" + i, controller.multiplayerSpawnPoints, true, 0, i * 20 + 20).gameObject.AddComponent<SpawnPointController>();
+            Place("Spawn", controller.singlePlayerSpawnPoints.gameObject, true, 0, i * 20);
+            Place("Spawn", controller.multiplayerSpawnPoints.gameObject, true, 0, i * 20).AddComponent<SpawnPointController>();
         }
-        controller.cameraController = Place("Camera", null).gameObject.AddComponent<RCC_Camera>();
+        controller.cameraController = Place("Camera", null).AddComponent<RCC_Camera>();
         controller.sirenClips = new[] { new AudioClip { name = "siren 1" }, new AudioClip { name = "siren 2" } };
-        controller.singlePlayerContent = Place("SinglePlayerContent", null).gameObject;
-        controller.multiplayerCanvas = Place("MultiplayerCanvas", null).gameObject;
-        controller.nicknameUI = Place("NicknameUI", controller.multiplayerCanvas.transform).gameObject;
-        controller.nicknameField = Place("NicknameField", controller.nicknameUI.transform).gameObject.AddComponent<InputField>();
-        controller.preloader = Place("Preloader", controller.multiplayerCanvas.transform).gameObject;
-        controller.commonCanvas = Place("CommonCanvas", null).gameObject;
-        controller.navigatorMain = Place("Navigator", null).gameObject;
+        controller.singlePlayerContent = Place("SinglePlayerContent", null);
+        controller.multiplayerCanvas = Place("MultiplayerCanvas", null);
+        controller.nicknameUI = Place("NicknameUI", controller.multiplayerCanvas);
+        controller.nicknameField = Place("NicknameField", controller.nicknameUI).AddComponent<InputField>();
+        controller.preloader = Place("Preloader", controller.multiplayerCanvas);
+        controller.commonCanvas = Place("CommonCanvas", null);
+        controller.navigatorMain = Place("Navigator", null);
         GuiController3 gui = controller.commonCanvas.AddComponent<GuiController3>();
         foreach (FieldInfo field in typeof(GuiController3).GetFields(OWN))
         {
-            Transform shown = Place(field.Name, gui.transform, false);
-            field.SetValue(gui, field.FieldType == typeof(Transform) ? shown : shown.gameObject);
+            GameObject shown = Place(field.Name, gui.gameObject, false);
+            field.SetValue(gui, field.FieldType == typeof(Transform) ? shown.transform : shown);
         }
-        Place("FreightMission", null).gameObject.AddComponent<Mission>();
+        Place("FreightMission", null).AddComponent<Mission>();
     }
 
-    private static CarInfo Car(string id, Transform prefabs)
-    {
-        return new CarInfo { id = id, gameModel = CarModel(id, prefabs), multiplayerModel = CarModel(id + " (multiplayer)", prefabs) };
-    }
+    private static CarInfo Car(string id, GameObject prefabs) => new CarInfo { id = id, gameModel = CarModel(id, prefabs), multiplayerModel = CarModel(id + " (multiplayer)", prefabs) };
 
-    private static GameObject CarModel(string name, Transform prefabs)
+    private static GameObject CarModel(string name, GameObject prefabs)
     {
-        GameObject car = Place(name, prefabs).gameObject;
+        GameObject car = Place(name, prefabs);
         car.AddComponent<Gasoline>();
         car.AddComponent<Rigidbody>();
         car.AddComponent<RCC_CarControllerV3>();
         car.AddComponent<ProfileHolder>();
         car.AddComponent<AudioSource>();
         car.AddComponent<Horn>().hornClip = new AudioClip { name = "horn" };
-        Transform siren = Place("Siren", car.transform);
-        siren.gameObject.AddComponent<AudioSource>();
-        siren.gameObject.AddComponent<Siren>();
+        GameObject siren = Place("Siren", car);
+        siren.AddComponent<Siren>();
+        siren.AddComponent<AudioSource>().enabled = false;
         Place("SirenModel", siren, false);
         Place("SirenLights", siren, false);
-        Place("Hands", car.transform).gameObject.AddComponent<hands>();
+        Place("Hands", car).AddComponent<hands>();
         return car;
     }
 
-    private static Transform Place(string name, Transform parent, bool active = true, float z = 0, float x = 0)
+    private static GameObject Place(string name, GameObject parent, bool active = true, float z = 0, float x = 0)
     {
         GameObject placed = new GameObject(name);
         placed.SetActive(active);
-        placed.transform.SetParent(parent, false);
+        placed.transform.SetParent(parent?.transform, false);
         placed.transform.localPosition = new Vector3(x, 0, z);
-        return placed.transform;
+        return placed;
     }
 
     private const BindingFlags OWN = BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly;

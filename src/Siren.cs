@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Child 0 is the model, child 1 the lights. The Siren's own object stays active to be found.
+/// Child 0 is the model, child 1 the lights, the AudioSource the sound. Its own object stays active to be found.
 /// </summary>
 public class Siren : MonoBehaviour
 {
@@ -22,13 +22,6 @@ public class Siren : MonoBehaviour
     {
         Active = on;
         transform.GetChild(1).gameObject.SetActive(on);
-        if (on)
-        {
-            GetComponent<AudioSource>().Play();
-        }
-        else
-        {
-            GetComponent<AudioSource>().Stop();
-        }
+        GetComponent<AudioSource>().enabled = on;
     }
 }

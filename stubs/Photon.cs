@@ -23,15 +23,13 @@ public class PhotonPlayerHolder
     public string TuningState { get; set; }
 
     /// <summary>
-    /// The data that the others see.
+    /// What the others see of the player.
     /// </summary>
-    public readonly Dictionary<string, string> properties = new();
+    public string data;
 
     public void Save()
     {
-        properties["Nickname"] = Nickname;
-        properties["Car"] = Car;
-        properties["TuningState"] = TuningState;
+        data = $"{Nickname}, {Car}, {TuningState}";
     }
 }
 
@@ -52,9 +50,7 @@ public static class PhotonMatchmaker
     public static bool connected;
     public static Room room;
 
-    /// <summary>
-    /// Creates the object over the network, so that the room holds it.
-    /// </summary>
+    // Over the network: the room holds it.
     public static GameObject Instantiate(GameObject prefab, Vector3 position, Quaternion rotation)
     {
         GameObject instance = Object.Instantiate(prefab, position, rotation);
@@ -83,7 +79,7 @@ public class PhotonMatchmakerBehaviour : MonoBehaviour
     }
 
     /// <summary>
-    /// The connection closes within the call; DISCONNECTED follows on a later frame.
+    /// The connection closes at once, the event follows.
     /// </summary>
     public void Disconnect()
     {
@@ -98,30 +94,25 @@ public class PhotonMatchmakerBehaviour : MonoBehaviour
         OnMatchmakerEvent(e, arg);
     }
 
-    /// <summary>
-    /// Joins the room of that race type and level that has space, or creates one.
-    /// </summary>
     private IEnumerator Join(RoomType type, string level, int maxPlayers)
     {
         yield return null;
-        if (PhotonMatchmaker.connected && PhotonMatchmaker.room != null)
+        if (!PhotonMatchmaker.connected)
+        {
+            OnMatchmakerEvent(MatchmakerEventType.FAIL_TO_JOIN_ROOM, level);
+            yield break;
+        }
+        if (PhotonMatchmaker.room != null)
         {
             OnMatchmakerEvent(MatchmakerEventType.SWITCH_ROOM_STARTED, level);
             yield return null;
         }
-        Room room = PhotonMatchmaker.rooms.Find(r => r.type == type && r.level == level && r.players.Count < r.maxPlayers) ?? new Room { type = type, level = level, maxPlayers = maxPlayers };
-        if (!PhotonMatchmaker.connected || room.maxPlayers < 1)
+        Room room = PhotonMatchmaker.rooms.Find(r => r.type == type && r.level == level && r.players.Count < r.maxPlayers);
+        if (room == null && maxPlayers > 0)
         {
-            OnMatchmakerEvent(PhotonMatchmaker.connected ? MatchmakerEventType.FAIL_TO_CREATE_ROOM : MatchmakerEventType.FAIL_TO_JOIN_ROOM, level);
+            PhotonMatchmaker.rooms.Add(room = new Room { type = type, level = level, maxPlayers = maxPlayers });
         }
-        else
-        {
-            if (!PhotonMatchmaker.rooms.Contains(room))
-            {
-                PhotonMatchmaker.rooms.Add(room);
-            }
-            OnMatchmakerEvent(MatchmakerEventType.ROOM_JOINED, room);
-        }
+        OnMatchmakerEvent(room == null ? MatchmakerEventType.FAIL_TO_CREATE_ROOM : MatchmakerEventType.ROOM_JOINED, room);
     }
 
     protected virtual void OnMatchmakerEvent<T>(MatchmakerEventType e, T arg)

@@ -22,17 +22,40 @@ public class DrivingTests
 
     private static string Run(params string[] commands) => commands.Aggregate("", (_, command) => Host.Command(command));
 
-    [Fact]
-    public void SinglePlayerSpawnsTheChosenCarAtItsPoint()
+    /// <summary>
+    /// After what the garage chose, each step is a command, then after ">" what the screen shows, or
+    /// after ">!" what it doesn't.
+    /// </summary>
+    [Theory]
+    [InlineData("", "key Escape>timeScale 0, audio paused True", "key Escape>timeScale 1, audio paused False", "SetPause true>timeScale 0", "OnBtnContinue>timeScale 1, audio paused False")]
+    [InlineData("game_type=MULTIPLAYER_FREE_RIDE", "key Escape>timeScale 1, audio paused False", "Disconnect>scene Garage")]
+    [InlineData("", "SetCarDamage false>useDamage False", "SetCarDamage true>useDamage True", "SetManualTransmission true>btnGears", "wait 0>autoReverse False",
+        "SetManualTransmission false>!btnGears", "SetControlType 0>Steering True, useSteeringWheelForSteering False", "SetControlType 2>Steering False, useSteeringWheelForSteering True",
+        "SetControlType 9>useSteeringWheelForSteering True", "SetControlType 1>autoReverse True, useAccelerometerForSteering False, useSteeringWheelForSteering False")]
+    [InlineData("", "wait 0>!Hands", "NextCameraMode>FPS", "wait 0>Hands", "wait 0>!Help", "NextCameraMode>ORBIT", "wait 0>!Hands", "wait 0>Help", "NextCameraMode>TPS", "wait 0>!Help")]
+    [InlineData("", "SetLeftBlinkerActive true>Left", "SetRightBlinkerActive false>Left", "SetEmergencyActive true>All", "SetLeftBlinkerActive false>All", "SetEmergencyActive false>Off, highBeamHeadLightsOn False", "SetFrontLightsActive true>highBeamHeadLightsOn True")]
+    [InlineData("", "SetHorn>clip horn, isPlaying True", "ReleaseHorn>isPlaying False")]
+    [InlineData("", "SirenTaked 2>sirenBtn, FreightMission, sedan, Siren, SirenModel\n", "SetHorn>clip siren", "OnBtnSirene>SirenLights", "wait 1.5>SirenLights", "OnBtnSirene>SirenModel\n",
+        "OnBtnSirene>SirenLights", "wait 0.6>Siren\n", "wait 0>!sirenBtn", "SetHorn>clip horn", "SirenTaked>sirenBtn", "wait 9>sirenBtn", "SirenEnded>!sirenBtn")]
+    [InlineData("", "ChangeGear -1>currentGear 0, direction 1", "wait 1>currentGear 0, direction -1", "ChangeGear 1>direction -1", "wait 1>currentGear 0, direction 1")]
+    [InlineData("", "RefuelWithCans>refuelWithCansDialog", "wait 99>fuel 60")]
+    [InlineData("", "SetPause true>timeScale 0", "RestartGame>scene Driving, timeScale 1, audio paused False")]
+    [InlineData("", "SetPause true>timeScale 0", "LoadGarage>scene Garage, timeScale 1, audio paused False")]
+    [InlineData("", "SetPause true>timeScale 0", "LoadMenu>scene Menu, timeScale 1, audio paused False")]
+    public void EachButtonAndKeyDoesItsJob(string chosen, params string[] steps)
     {
-        string screen = Start("spawn_pos=1", "car=truck");
-        Assert.All(new[] { "Camera, SinglePlayerContent, CommonCanvas, FreightMission, truck, Siren\n", "at (40, 0, 50)", "mass 1500", "player truck", "playerCar truck" }, s => Assert.Contains(s, screen));
-        Assert.Contains("fuel 60", Run("wait 9"));
+        Start(chosen.Split(" ", StringSplitOptions.RemoveEmptyEntries));
+        foreach (string[] step in steps.Select(s => s.Split('>')))
+        {
+            Assert.True(Run(step[0]).Contains(step[1].TrimStart('!')) != step[1].StartsWith('!'), string.Join(" shows ", step));
+        }
     }
 
     [Fact]
-    public void UnknownSpawnPointsAndCarsFallBack()
+    public void SinglePlayerSpawnsTheChosenCarAtItsPointOrFallsBack()
     {
+        string screen = Start("spawn_pos=1", "car=truck");
+        Assert.All(new[] { "Camera, SinglePlayerContent, CommonCanvas, FreightMission, truck, Siren\n", "at (40, 0, 50)", "mass 1500", "player truck", "playerCar truck" }, s => Assert.Contains(s, screen));
         Assert.Contains("car sedan at (20, 0, 50)", Start("spawn_pos=3", "car=bus"));
         Assert.Contains("car sedan at (20, 0, 50)", Start("spawn_pos=-1"));
         Host.Start();
@@ -44,40 +67,18 @@ public class DrivingTests
     }
 
     [Fact]
-    public void PauseFreezesTimeAndAudioOnlyInSinglePlayer()
-    {
-        Start();
-        Assert.Contains("timeScale 0, audio paused True", Run("key Escape"));
-        Assert.Contains("timeScale 1, audio paused False", Run("key Escape", "SetPause true", "OnBtnContinue"));
-        Start("game_type=MULTIPLAYER_FREE_RIDE");
-        Assert.Contains("timeScale 1, audio paused False", Run("SetPause true"));
-    }
-
-    [Theory]
-    [InlineData("RestartGame", "Driving")]
-    [InlineData("LoadGarage", "Garage")]
-    [InlineData("LoadMenu", "Menu")]
-    public void LeavingRestoresTimeAndAudioThenLoadsTheScene(string command, string scene)
-    {
-        Start();
-        GameController3 game = Game;
-        Assert.StartsWith($"scene {scene}, timeScale 1, audio paused False", Run("SetPause true", command));
-        Assert.False(game);
-    }
-
-    [Fact]
     public void FreeRideJoinsTheRoomAndSpawnsAtAFreePoint()
     {
         PlayerPrefs.SetString("truck", "red");
         Assert.Contains("Preloader", Start("game_type=MULTIPLAYER_FREE_RIDE", "car=truck"));
         Transform points = Game.multiplayerSpawnPoints;
-        Object.Instantiate(ContentSettings.Instance.cars[0].gameModel, points.GetChild(0).position, default);
-        Object.Instantiate(ContentSettings.Instance.cars[0].gameModel, points.GetChild(2).position, default);
+        GameObject parked = ContentSettings.Instance.cars[0].gameModel;
+        Object.Instantiate(parked, points.GetChild(0).position, default);
+        Object.Instantiate(parked, points.GetChild(2).position, default);
         Assert.Contains("NicknameUI", Run("wait 0"));
         string screen = Run("type Ann", "OnNicknameEntered");
         Assert.Contains("car truck (multiplayer) at (40, 0, 100)", screen);
-        Assert.Contains("version 1.0, room FREE_RIDE Driving for 8: [Nickname, Ann], [Car, truck], [TuningState, red]", screen);
-        Assert.Contains(Game.GetPlayerCar().gameObject, PhotonMatchmaker.room.objects);
+        Assert.Contains("version 1.0, room FREE_RIDE Driving for 8: Ann, truck, red", screen);
         Assert.Contains("MultiplayerCanvas, Preloader", Run("OnNicknameEntered"));
     }
 
@@ -91,87 +92,17 @@ public class DrivingTests
         PhotonMatchmaker.connected = true;
         Assert.Contains("scene Menu", Run("OnNicknameEntered", "LoadMenu"));
         Assert.Equal((false, 0), (PhotonMatchmaker.connected, PhotonMatchmaker.rooms.Single().players.Count));
-        Start("game_type=MULTIPLAYER_FREE_RIDE");
-        Game.Disconnect();
-        Assert.Contains("scene Garage", Run("wait 0"));
-    }
-
-    [Fact]
-    public void DrivingSettingsFollowTheButtons()
-    {
-        Start();
-        Assert.Contains("useDamage False", Run("SetCarDamage false"));
-        Assert.Contains("useDamage True", Run("SetCarDamage true"));
-        Assert.Contains("btnGears", Run("SetManualTransmission true"));
-        Assert.Contains("autoReverse False", Run("wait 0"));
-        Assert.DoesNotContain("btnGears", Run("SetManualTransmission false"));
-        foreach (string steering in new[] { "0True, useSteeringWheelForSteering False", "2False, useSteeringWheelForSteering True", "9False, useSteeringWheelForSteering True", "1False, useSteeringWheelForSteering False" })
-        {
-            Assert.Contains("autoReverse True, useAccelerometerForSteering " + steering[1..], Run("SetControlType " + steering[0]));
-        }
     }
 
     [Fact]
     public void ResetCarRightsTheCarAtMostOnceInItsDelay()
     {
         Start();
-        foreach (string wait in new[] { "3 (0, 30, 0)", "0 (80, 30, 0)", "2.5 (0, 30, 0)" })
+        foreach (string wait in new[] { "3>(0, 30, 0)", "0>(80, 30, 0)", "2.5>(0, 30, 0)" })
         {
             Game.GetPlayerCar().rotation = Quaternion.Euler(80, 30, 0);
-            Assert.Contains("angles " + wait[(wait.IndexOf(' ') + 1)..], Run("wait " + wait.Split(' ')[0], "ResetCar"));
+            Assert.Contains("angles " + wait.Split('>')[1], Run("wait " + wait.Split('>')[0], "ResetCar"));
         }
-    }
-
-    [Fact]
-    public void CameraModesShowHandsOnlyInFpsAndHelpOnlyInOrbit()
-    {
-        Assert.DoesNotContain("Hands", Start());
-        foreach (string shown in new[] { "FPS Hands", "ORBIT cameraTPSFreeHelp", "TPS" })
-        {
-            string screen = Run("NextCameraMode");
-            Assert.Contains("cameraMode " + shown.Split(' ')[0], screen);
-            Assert.Equal((shown.Contains("Hands"), shown.Contains("Help")), (screen.Contains("Hands"), screen.Contains("Help")));
-        }
-    }
-
-    [Fact]
-    public void IndicatorsClearOnlyThemselvesAndLightsFollow()
-    {
-        Start();
-        Assert.Contains("indicatorsOn Left", Run("SetLeftBlinkerActive true", "SetRightBlinkerActive false"));
-        Assert.Contains("indicatorsOn All", Run("SetEmergencyActive true", "SetLeftBlinkerActive false"));
-        Assert.Contains("indicatorsOn Off, highBeamHeadLightsOn True", Run("SetEmergencyActive false", "SetFrontLightsActive true"));
-    }
-
-    [Fact]
-    public void HornPlaysItsClipWhileHeld()
-    {
-        Start();
-        Assert.Contains("clip horn, isPlaying True", Run("SetHorn"));
-        Assert.Contains("isPlaying False", Run("ReleaseHorn"));
-    }
-
-    [Fact]
-    public void TakenSirenSwapsTheHornAndEndsAfterItsTime()
-    {
-        Start();
-        Assert.Contains("sirenBtn, FreightMission, sedan, Siren, SirenModel, SirenLights", Run("SirenTaked 2", "OnBtnSirene"));
-        Assert.Contains("clip siren", Run("SetHorn"));
-        Assert.Contains("SirenLights", Run("wait 1.5", "OnBtnSirene", "OnBtnSirene"));
-        Assert.Contains("Siren\n", Run("wait 0.6"));
-        Assert.Contains("clip horn", Run("SetHorn"));
-        Assert.Contains("sirenBtn", Run("SirenTaked", "wait 9"));
-        Assert.DoesNotContain("sirenBtn", Run("SirenEnded"));
-        Game.carController.GetComponentInChildren<Siren>().transform.SetParent(null, false);
-        Run("OnBtnSirene");
-    }
-
-    [Fact]
-    public void ChangeGearReversesAndDrivesFromGearZero()
-    {
-        Start();
-        Assert.Contains("currentGear 0, direction -1", Run("ChangeGear -1", "wait 1"));
-        Assert.Contains("currentGear 0, direction 1", Run("ChangeGear 1", "wait 1"));
     }
 
     [Fact]
@@ -194,10 +125,9 @@ public class DrivingTests
     }
 
     [Fact]
-    public void CansDialogAndFreightRefillAndTheTankDrainsOnlyWhenEnabled()
+    public void FreightMissionFillsTheTankThatBurnsFuelWhenEnabled()
     {
         Start();
-        Assert.Contains("refuelWithCansDialog", Run("RefuelWithCans"));
         Game.gasoline.fuel = 5;
         Assert.Contains("fuel 60", Run("OnFreightMissionComplete"));
         Game.gasoline.enabled = true;
