@@ -21,12 +21,10 @@ public static class Host
     public static void Main(string[] args)
     {
         Start(args);
-        string line = "wait 0";
-        do
+        for (string line = "wait 0"; line != null && SceneManager.GetActiveScene().buildIndex == DRIVING; line = Console.ReadLine())
         {
             Console.Write(Command(line));
         }
-        while (SceneManager.GetActiveScene().buildIndex == DRIVING && (line = Console.ReadLine()) != null);
     }
 
     // Sets what the garage would have chosen.
@@ -106,13 +104,11 @@ public static class Host
         }
         controller.cameraController = Place("Camera", null).AddComponent<RCC_Camera>();
         controller.sirenClips = new[] { new AudioClip { name = "siren 1" }, new AudioClip { name = "siren 2" } };
-        controller.singlePlayerContent = Place("SinglePlayerContent", null);
-        controller.multiplayerCanvas = Place("MultiplayerCanvas", null);
-        controller.nicknameUI = Place("NicknameUI", controller.multiplayerCanvas);
-        controller.nicknameField = Place("NicknameField", controller.nicknameUI).AddComponent<InputField>();
-        controller.preloader = Place("Preloader", controller.multiplayerCanvas);
-        controller.commonCanvas = Place("CommonCanvas", null);
-        controller.navigatorMain = Place("Navigator", null);
+        foreach (string name in new[] { "singlePlayerContent", "multiplayerCanvas", "nicknameUI", "preloader", "commonCanvas", "navigatorMain" })
+        {
+            typeof(GameController3).GetField(name).SetValue(controller, Place(name, name == "nicknameUI" || name == "preloader" ? controller.multiplayerCanvas : null));
+        }
+        controller.nicknameField = Place("nicknameField", controller.nicknameUI).AddComponent<InputField>();
         GuiController3 gui = controller.commonCanvas.AddComponent<GuiController3>();
         foreach (FieldInfo field in typeof(GuiController3).GetFields(OWN))
         {

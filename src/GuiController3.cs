@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The driving scene's buttons and dialogs that GameController3 shows.
-/// </summary>
 public class GuiController3 : MonoBehaviour
 {
     public Transform btnGears;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Child 0 is the model, child 1 the lights, the AudioSource the sound. Its own object stays active to be found.
+/// Child 0 is the model, child 1 the lights. The Siren's own object stays active to be found.
 /// </summary>
 public class Siren : MonoBehaviour
 {

@@ -19,9 +19,7 @@ public class AdsManagerV2
         videoLoaded = true;
     }
 
-    /// <summary>
-    /// A loaded video is watched to its end at once.
-    /// </summary>
+    // A loaded video is watched to its end at once.
     public bool ShowRewardedVideo(AdShowingType type)
     {
         if (!videoLoaded)

@@ -22,22 +22,14 @@ public class PhotonPlayerHolder
     public string Car { get; set; }
     public string TuningState { get; set; }
 
-    /// <summary>
-    /// What the others see of the player.
-    /// </summary>
+    // What the others see.
     public string data;
 
-    public void Save()
-    {
-        data = $"{Nickname}, {Car}, {TuningState}";
-    }
+    public void Save() => data = $"{Nickname}, {Car}, {TuningState}";
 }
 
-public class Room
+public record Room(RoomType type, string level, int maxPlayers)
 {
-    public RoomType type;
-    public string level;
-    public int maxPlayers;
     public readonly List<PhotonPlayerHolder> players = new();
     public readonly List<GameObject> objects = new();
 }
@@ -110,7 +102,7 @@ public class PhotonMatchmakerBehaviour : MonoBehaviour
         Room room = PhotonMatchmaker.rooms.Find(r => r.type == type && r.level == level && r.players.Count < r.maxPlayers);
         if (room == null && maxPlayers > 0)
         {
-            PhotonMatchmaker.rooms.Add(room = new Room { type = type, level = level, maxPlayers = maxPlayers });
+            PhotonMatchmaker.rooms.Add(room = new Room(type, level, maxPlayers));
         }
         OnMatchmakerEvent(room == null ? MatchmakerEventType.FAIL_TO_CREATE_ROOM : MatchmakerEventType.ROOM_JOINED, room);
     }

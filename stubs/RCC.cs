@@ -35,11 +35,10 @@ public class RCC_CarControllerV3 : MonoBehaviour
     /// 1 forward, -1 in reverse; reverse keeps gear 0.
     /// </summary>
     public int direction = 1;
-    public float gearShiftingDelay = 0.2f;
 
     public IEnumerator ChangingGear(int gear)
     {
-        yield return new WaitForSeconds(gearShiftingDelay);
+        yield return new WaitForSeconds(0.2f);
         direction = gear == -1 ? -1 : 1;
         currentGear = Math.Max(gear, 0);
     }

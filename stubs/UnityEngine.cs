@@ -116,16 +116,12 @@ public class Transform : Component
 
     public Transform GetChild(int index) => children[index];
 
-    public void SetParent(Transform parent, bool worldPositionStays = true)
+    // Each call keeps the local coordinates.
+    public void SetParent(Transform parent, bool worldPositionStays)
     {
-        Vector3 world = position;
         this.parent?.children.Remove(this);
         this.parent = parent;
         parent?.children.Add(this);
-        if (worldPositionStays)
-        {
-            position = world;
-        }
     }
 }
 
@@ -216,17 +212,8 @@ public static class Engine
     private static IEnumerable<Behaviour> Live() => Object.FindObjectsOfType<Behaviour>().Where(b => b.enabled);
 }
 
-public struct Vector3
+public record struct Vector3(float x, float y, float z)
 {
-    public float x, y, z;
-
-    public Vector3(float x, float y, float z)
-    {
-        this.x = x;
-        this.y = y;
-        this.z = z;
-    }
-
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -252,10 +239,7 @@ public static class Random
 
 public static class Time
 {
-    public static float timeScale = 1;
-    public static float time;
-    public static float deltaTime;
-    public static float realtimeSinceStartup;
+    public static float timeScale = 1, time, deltaTime, realtimeSinceStartup;
 }
 
 public enum KeyCode
@@ -302,15 +286,7 @@ public class AudioSource : Behaviour
     public void Stop() => isPlaying = false;
 }
 
-public class WaitForSeconds
-{
-    internal readonly float seconds;
-
-    public WaitForSeconds(float seconds)
-    {
-        this.seconds = seconds;
-    }
-}
+public record WaitForSeconds(float seconds);
 
 public class SpaceAttribute : Attribute
 {
