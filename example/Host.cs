@@ -44,9 +44,7 @@ public static class Host
         SceneManager.LoadScene(DRIVING);
     }
 
-    /// <summary>
-    /// A method of GameController3 with its argument, a key, typing or waiting; then a frame, and the screen.
-    /// </summary>
+    // A method of GameController3 with its argument, a key, typing or waiting; then a frame, and the screen.
     public static string Command(string line)
     {
         string[] words = line.Split(' ', 2);
@@ -54,7 +52,7 @@ public static class Host
         MethodInfo method = typeof(GameController3).GetMethod(words[0]);
         if (words[0] == "key")
         {
-            Input.Press(Enum.Parse<KeyCode>(words[1]));
+            Input.keys.Add(Enum.Parse<KeyCode>(words[1]));
         }
         else if (words[0] == "type")
         {
@@ -80,10 +78,7 @@ public static class Host
         return screen;
     }
 
-    private static string State(params Object[] states)
-    {
-        return string.Concat(states.Select(o => $"\n{o.GetType().Name}: " + string.Join(", ", o.GetType().GetFields(OWN).Select(f => $"{f.Name} {f.GetValue(o)}"))));
-    }
+    private static string State(params Object[] states) => string.Concat(states.Select(o => $"\n{o.GetType().Name}: " + string.Join(", ", o.GetType().GetFields(OWN).Select(f => $"{f.Name} {f.GetValue(o)}"))));
 
     private static void LayOut()
     {

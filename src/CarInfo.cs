@@ -13,9 +13,7 @@ public class CarInfo
         return Object.Instantiate(gameModel, position, rotation);
     }
 
-    /// <summary>
-    /// PHOTON_NETWORKING, the one type, creates it over the network.
-    /// </summary>
+    // PHOTON_NETWORKING, the one type, creates it over the network.
     public GameObject InstantiateMultiplayerModel(Vector3 position, Quaternion rotation, OriginalPaint.VehicleControllerType controllerType)
     {
         return PhotonMatchmaker.Instantiate(multiplayerModel, position, rotation);

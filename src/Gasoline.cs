@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// The car's fuel tank. While enabled, it burns fuel as time passes.
-/// </summary>
+// The car's fuel tank. While enabled, it burns fuel as time passes.
 public class Gasoline : MonoBehaviour
 {
     public float capacity = 60;

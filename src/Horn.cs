@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// A custom clip takes the place of the car's own until Reset.
-/// </summary>
+// A custom clip takes the place of the car's own until Reset.
 public class Horn : MonoBehaviour
 {
     public AudioClip hornClip;

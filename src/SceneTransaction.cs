@@ -2,9 +2,7 @@ using System.Collections.Generic;
 
 namespace OG
 {
-    /// <summary>
-    /// What the scene before sets for the next one.
-    /// </summary>
+    // What the scene before sets for the next one.
     public class SceneTransaction
     {
         public static readonly SceneTransaction Instance = new();

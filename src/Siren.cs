@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Child 0 is the model, child 1 the lights. The Siren's own object stays active to be found.
-/// </summary>
+// Child 0 is the model, child 1 the lights. The Siren's own object stays active to be found.
 public class Siren : MonoBehaviour
 {
     public bool Active { get; private set; }

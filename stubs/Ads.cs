@@ -1,5 +1,4 @@
-// Stand-in for the ad network's manager: no ad network runs here, so there is no rewarded video
-// until a test's own call loads one.
+// Stand-in for the ad network's manager: no rewarded video until a test's own call loads one.
 using System;
 
 public enum AdShowingType

@@ -1,5 +1,4 @@
-// Stand-in for Photon matchmaking: the rooms are held in this process, and each event reaches the
-// behaviour on a later frame, as the service's answer would.
+// Stand-in for Photon matchmaking: rooms held in this process, events a frame after their cause.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -70,9 +69,7 @@ public class PhotonMatchmakerBehaviour : MonoBehaviour
         StartCoroutine(Join(type, level, maxPlayers));
     }
 
-    /// <summary>
-    /// The connection closes at once, the event follows.
-    /// </summary>
+    // The connection closes at once, the event follows.
     public void Disconnect()
     {
         PhotonMatchmaker.Leave();

@@ -1,5 +1,4 @@
-// Stand-in for the Realistic Car Controller asset: the camera, the car controller and the settings,
-// with only the members that the project calls.
+// Stand-in for the Realistic Car Controller asset: camera, car controller and settings, called members only.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -31,9 +30,7 @@ public class RCC_CarControllerV3 : MonoBehaviour
     public IndicatorsOn indicatorsOn;
     public bool highBeamHeadLightsOn;
     public int currentGear;
-    /// <summary>
-    /// 1 forward, -1 in reverse; reverse keeps gear 0.
-    /// </summary>
+    // 1 forward, -1 in reverse; reverse keeps gear 0.
     public int direction = 1;
 
     public IEnumerator ChangingGear(int gear)

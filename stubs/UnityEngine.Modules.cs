@@ -14,9 +14,7 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        /// <summary>
-        /// The build settings: each scene's name and what lays it out.
-        /// </summary>
+        // The build settings.
         public static readonly List<(string name, Action layOut)> scenes = new();
         private static int active;
 

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: the members that the project calls, and Engine.Frame, which the
-// host drives. UnityEngine.Modules.cs holds its UI and SceneManagement parts.
+// Stand-in for the Unity engine: the called members, and Engine.Frame, which the host drives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -135,10 +134,9 @@ public class Behaviour : Component
         get => isEnabled;
         set
         {
-            bool changed = isEnabled != value;
-            isEnabled = value;
-            if (changed && gameObject.activeInHierarchy)
+            if (isEnabled != value)
             {
+                isEnabled = value;
                 Send(value ? "OnEnable" : "OnDisable");
             }
         }
@@ -223,11 +221,9 @@ public record struct Vector3(float x, float y, float z)
     public override string ToString() => $"({x}, {y}, {z})";
 }
 
-public struct Quaternion
+public record struct Quaternion(Vector3 eulerAngles)
 {
-    public Vector3 eulerAngles;
-
-    public static Quaternion Euler(float x, float y, float z) => new Quaternion { eulerAngles = new Vector3(x, y, z) };
+    public static Quaternion Euler(float x, float y, float z) => new(new(x, y, z));
 }
 
 public static class Random
@@ -249,9 +245,8 @@ public enum KeyCode
 
 public static class Input
 {
-    internal static readonly HashSet<KeyCode> keys = new();
-
-    public static void Press(KeyCode key) => keys.Add(key);
+    // What the host presses for the next frame.
+    public static readonly HashSet<KeyCode> keys = new();
 
     public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
 }
@@ -315,9 +310,7 @@ public static class PlayerPrefs
     public static void SetString(string key, string value) => values[key] = value;
 }
 
-/// <summary>
-/// A real HTTP GET, which HttpClient sends through http_proxy.
-/// </summary>
+// A real HTTP GET, which HttpClient sends through http_proxy.
 public class WWW
 {
     public readonly string error;

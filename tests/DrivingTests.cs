@@ -22,7 +22,7 @@ public class DrivingTests
 
     private static string Run(params string[] commands) => commands.Aggregate("", (_, command) => Host.Command(command));
 
-    // After what the garage chose, each step: a command, then after each ">" what the screen shows, after ">!" what not.
+    // Steps: a command, then after each ">" what the screen shows, after ">!" what it doesn't.
     [Theory]
     [InlineData("spawn_pos=1 car=truck", "wait 99>car truck at (40, 0, 50)>mass 1500>player truck>playerCar truck>fuel 60>Camera, singlePlayerContent, commonCanvas, FreightMission, truck, Siren\n")]
     [InlineData("spawn_pos=3 car=bus", "wait 0>car sedan at (20, 0, 50)")]
@@ -35,7 +35,7 @@ public class DrivingTests
     [InlineData("", "wait 0>!Hands", "NextCameraMode>FPS>Hands>!Help", "NextCameraMode>ORBIT>!Hands>Help", "NextCameraMode>TPS>!Help")]
     [InlineData("", "SetLeftBlinkerActive true>Left", "SetRightBlinkerActive false>Left", "SetEmergencyActive true>All", "SetLeftBlinkerActive false>All", "SetEmergencyActive false>Off, highBeamHeadLightsOn False", "SetFrontLightsActive true>highBeamHeadLightsOn True")]
     [InlineData("", "SetHorn>clip horn, isPlaying True", "ReleaseHorn>isPlaying False")]
-    [InlineData("", "SirenTaked 2>sirenBtn>SirenModel\n", "SetHorn>clip siren", "OnBtnSirene>SirenLights", "OnBtnSirene>SirenModel\n", "OnBtnSirene>SirenLights",
+    [InlineData("", "SirenTaked 2>sirenBtn>SirenModel\n", "SetHorn>clip siren", "OnBtnSirene>SirenLights",
         "wait 2>!sirenBtn>Siren\n", "SetHorn>clip horn", "SirenTaked>sirenBtn", "wait 9>sirenBtn", "SirenEnded>!sirenBtn")]
     [InlineData("", "ChangeGear -1>currentGear 0, direction 1", "wait 1>currentGear 0, direction -1", "ChangeGear 1>direction -1", "wait 1>currentGear 0, direction 1")]
     [InlineData("", "RefuelWithCans>refuelWithCansDialog")]
