@@ -112,15 +112,15 @@ public class DrivingTests
         Task.Run(() => proxy.AcceptSocket().Send("HTTP/1.1 200 OK\r\nContent-Length: 0\r\n\r\n"u8));
         Assert.Contains("noVideoDialog", Run("ShowRefuelRewardVideo"));
         proxy.Stop();
-        Game.gasoline.fuel = 10;
-        foreach (bool enabled in new[] { true, false })
+        Game.gasoline.fuel = 45;
+        foreach (string fuel in new[] { "fuel 45", "fuel 60" })
         {
-            Game.enabled = enabled;
+            Game.enabled = !Game.enabled;
             AdsManagerV2.Instance.LoadRewardedVideo();
-            Assert.Contains("fuel 30", Run("ShowRefuelRewardVideo"));
+            Assert.Contains(fuel, Run("ShowRefuelRewardVideo"));
         }
         Game.gasoline.enabled = true;
-        Assert.Contains("fuel 25", Run("wait 100"));
+        Assert.Contains("fuel 55", Run("wait 100"));
         Assert.Contains("fuel 60", Run("OnFreightMissionComplete"));
     }
 }
