@@ -23,6 +23,7 @@ public class Object
 
     public static T[] FindObjectsOfType<T>() => Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
 
+    // With a parent, the position is local to it.
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent = null)
     {
         GameObject copy = new GameObject(original.name);
