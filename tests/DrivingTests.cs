@@ -14,6 +14,7 @@ public class DrivingTests
 
     private static string Start(params string[] args)
     {
+        AudioListener.pause = false;
         PhotonMatchmaker.room = null;
         PhotonMatchmaker.rooms.Clear();
         Host.Start(new[] { "game_type=SINGLE_COMPANY_EMPLOYEE", "spawn_pos=0", "car=sedan" }.Concat(args).ToArray());
