@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-using Action = System.Action;
-
 /// <summary>
 /// Scene controller for driving. It spawns the chosen car alone or in a free-ride room and routes
 /// UI buttons to the car, camera and settings.
